@@ -172,10 +172,14 @@ public class Certification {
 			bool isSuccess = Certification.LogonUser(userName,null,password,3,0,ref token);
 			if (isSuccess) {
 				if (token!=System.IntPtr.Zero) {
-					WindowsIdentity id = new WindowsIdentity(token,
-						"NTLM",WindowsAccountType.Normal,true);
-					idBase = new GenericIdentity(id.Name,id.AuthenticationType);
-					Certification.CloseHandle(token);
+					try {
+						using (WindowsIdentity id = new WindowsIdentity(token,
+							"NTLM",WindowsAccountType.Normal,true)) {
+							idBase = new GenericIdentity(id.Name,id.AuthenticationType);
+						}
+					} finally {
+						Certification.CloseHandle(token);
+					}
 				} else {
 					throw new System.InvalidOperationException();
 				}
